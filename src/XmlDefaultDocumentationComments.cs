@@ -42,38 +42,38 @@ namespace LR.Reflection
 		//---
 		public string GetMethodSummary(MethodBase method)
 		{
-			return Inner(Find(Id('M', method, method.GetParameters()))?.Element("summary"));
+			return Inner(Find(method)?.Element("summary"));
 		}
 
 		//---
 		public string GetMethodReturns(MethodInfo method)
 		{
-			return Inner(Find(Id('M', method, method.GetParameters()))?.Element("returns"));
+			return Inner(Find(method)?.Element("returns"));
 		}
 
 		//---
 		public string GetMethodExceptions(MethodBase method)
 		{
-			return Exceptions(Find(Id('M', method, method.GetParameters())));
+			return Exceptions(Find(method));
 		}
 
 		//---
 		public string GetPropertyExceptions(PropertyInfo property)
 		{
-			return Exceptions(Find(Id('P', property, property.GetIndexParameters())));
+			return Exceptions(Find(property));
 		}
 
 		//---
 		public string GetPropertySummary(PropertyInfo property)
 		{
-			return Inner(Find(Id('P', property, property.GetIndexParameters()))?.Element("summary"));
+			return Inner(Find(property)?.Element("summary"));
 		}
 
 		//---
 		public string GetParameterSummary(ParameterInfo param)
 		{
 			MethodBase method = (MethodBase)param.Member;
-			XElement member = Find(Id('M', method, method.GetParameters()));
+			XElement member = Find(method);
 			if (member == null)
 			{
 				return "";
@@ -94,6 +94,18 @@ namespace LR.Reflection
 			XElement member;
 			m_members.TryGetValue(id, out member);
 			return member;
+		}
+
+		//---
+		XElement Find(MethodBase method)
+		{
+			return Find(Id('M', method, method.GetParameters()));
+		}
+
+		//---
+		XElement Find(PropertyInfo property)
+		{
+			return Find(Id('P', property, property.GetIndexParameters()));
 		}
 
 		//---
